@@ -312,11 +312,11 @@ namespace UnityEngine
                 Vector3 pos = obj.transform.localPosition;
                 Vector3 scale = obj.transform.localScale;
                 string line = obj.name + " (" + Format(pos.x) + ", " + Format(pos.y) + ")";
-                if (graphic.color.a < 1f)
+                if (Format(graphic.color.a) != "1")
                 {
                     line += " alpha " + Format(graphic.color.a);
                 }
-                if (scale.x != 1f || scale.y != 1f)
+                if (Format(scale.x) != "1" || Format(scale.y) != "1")
                 {
                     line += " scale (" + Format(scale.x) + ", " + Format(scale.y) + ")";
                 }
