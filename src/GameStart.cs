@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -236,6 +237,6 @@ public static class GameStart
 
     static void SetSerialized(SeObject se_object, string field, object value)
     {
-        typeof(SeObject).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(se_object, value);
+        typeof(SeObject).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(se_object, value);
     }
 }

@@ -32,11 +32,6 @@ public class AlbumTests : GameTest
         return Data("FavoriteData.json")["favorite_data"].AsArray().Select(slot => (string)slot["id"]).ToArray();
     }
 
-    string Text(string name)
-    {
-        return Shown(name).Split(' ', 3)[2].Trim('"');
-    }
-
     void OpenAlbum()
     {
         Go("AlbumButton");

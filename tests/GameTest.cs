@@ -84,6 +84,14 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// The text that the screen shows on the object of that name.
+    /// </summary>
+    protected string Text(string name)
+    {
+        return Shown(name).Split(' ', 3)[2].Trim('"');
+    }
+
+    /// <summary>
     /// Taps a button and waits for the fade and the scene load that it starts.
     /// </summary>
     protected string Go(string button)

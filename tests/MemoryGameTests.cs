@@ -23,11 +23,6 @@ public class MemoryGameTests : GameTest
         }
     }
 
-    string Text(string name)
-    {
-        return Shown(name).Split(' ', 3)[2].Trim('"');
-    }
-
     /// <summary>
     /// Turns two cards and reads their faces (K of CardFrontNumK) off the screen, at their places.
     /// </summary>

@@ -149,7 +149,7 @@ public class TitleTests : GameTest
         Assert.NotNull(Shown("lv_1"));
 
         Go("lv_0");
-        Assert.Equal("\"1 / 2\"", Shown("NowLevelText").Split(' ', 3)[2]);
+        Assert.Equal("1 / 2", Text("NowLevelText"));
         Type("wait 3");
 
         WriteData("LevelData.json", "{\"level_data\":[{\"cleared\":true},{\"cleared\":false}]}");
@@ -158,7 +158,7 @@ public class TitleTests : GameTest
         Assert.Equal("(0, 0)", Shown(screen, "lv_1"));
         Assert.Equal(8, screen.Count(item => item.name == "LockIcon(Clone)"));
         Go("lv_1");
-        Assert.Equal("\"2 / 2\"", Shown("NowLevelText").Split(' ', 3)[2]);
+        Assert.Equal("2 / 2", Text("NowLevelText"));
     }
 
     [Fact]
@@ -183,7 +183,7 @@ public class TitleTests : GameTest
         // Sound off: no effect plays anywhere, and easy mode reaches the game.
         string printed = Go("GotoTitleButton") + Go("StageButton") + Go("lv_0") + Type("wait 3");
         Assert.DoesNotContain("sound:", printed);
-        Assert.Equal("\"99\"", Shown("LeftSelectText").Split(' ', 3)[2]);
+        Assert.Equal("99", Text("LeftSelectText"));
         Assert.Equal(999f, Find<PrmObject>("PrmObject").RemainingTimeMax);
 
         PlayerPrefs.SetString("lang_str", "en");

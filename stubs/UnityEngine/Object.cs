@@ -38,15 +38,7 @@ namespace UnityEngine
         /// </summary>
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject game_object)
-            {
-                game_object.Remove();
-            }
-            else if (obj is Component component && component.gameObject != null)
-            {
-                component.gameObject.components.Remove(component);
-                Host.Forget(component);
-            }
+            (obj as GameObject)?.Remove();
         }
     }
 
