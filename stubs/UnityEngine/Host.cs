@@ -135,9 +135,13 @@ namespace UnityEngine
             {
                 Console.WriteLine("unknown command: " + line.Trim() + " (tap NAME, drag NAME X Y, drop NAME, key NAME, wait SECONDS, screen, quit)");
             }
-            for (int i = 0; i < frames && !quit_requested; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Frame();
+                if (quit_requested)
+                {
+                    break;
+                }
             }
             return !quit_requested;
         }
