@@ -44,9 +44,7 @@ public class FadeController : MonoBehaviour
 
     public GameObject RequestImageColor()
     {
-        // Any colour other than the four named ones returns this plain empty object, which has no
-        // Image to fade.
-        GameObject image = new GameObject();
+        GameObject image;
 
         switch(prm_object.FadeColor)
         {
@@ -61,6 +59,11 @@ public class FadeController : MonoBehaviour
                 break;
             case "pink":
                 image = Instantiate(PinkImage, Vector3.zero, Quaternion.identity);
+                break;
+            default:
+                // Any colour other than the four named ones returns this plain empty object, which
+                // has no Image to fade.
+                image = new GameObject();
                 break;
         }
 
@@ -119,9 +122,9 @@ public class FadeController : MonoBehaviour
         }
         float fade_color_a = fade_color.a * fade_out_spd;
 
-        // A step that jumps to 1 or more is pulled back to 0.1, so the fade continues and only
-        // counts as done on a frame that lands between 0.9 and 1.
-        if(fade_color_a >= 1)
+        // A fade-out that starts on a fully opaque image starts again from 0.1; after that, a step
+        // that passes 0.9 (1 or more included) counts as done.
+        if(fade_color.a >= 1)
         {
             fade_color_a = 0.1f;
         }
@@ -150,6 +153,9 @@ public class FadeController : MonoBehaviour
     {
         prm_object.FadeInFlg = true;
         prm_object.FadeColor = prm_object.FadeOutInColor;
+        // The fade-out's image is replaced by one of the new colour.
+        DestroyFadeImage();
+        RequestFade();
         prm_object.FadeOutInFlg = false;
         prm_object.FadeOutInColor = "";
     }

@@ -247,7 +247,7 @@ public class PrmObject : MonoBehaviour
     //写真の新規取得判定用。呼び出し後にUpdateオブジェクトデータを呼ぶので、このスクリプトを修正する必要なし。
     public bool UpdateListObtainData(string _id)
     {
-        int _cnt = 0;
+        int _cnt = -1;
         Hashtable _h;
         bool _flg = false;
 
@@ -261,8 +261,11 @@ public class PrmObject : MonoBehaviour
                 break;
             }
         }
-        // If no entry matches _id, _cnt stays 0, so the first entry is flagged instead. An empty
-        // list throws here.
+        // An id that matches no entry marks nothing and does not count as a new find.
+        if (_cnt < 0)
+        {
+            return _flg;
+        }
         _h = list_obtain_data[_cnt];
         //取得済みかどうか
         if (!(bool)_h["flg"])

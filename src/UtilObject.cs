@@ -12,6 +12,7 @@ public class UtilObject : MonoBehaviour
     float scale_size;
     int stage_w;
     int stage_h;
+    string invoke_scene;
     void Start()
     {
         scale_size = 30.0f;
@@ -78,10 +79,14 @@ public class UtilObject : MonoBehaviour
         SceneManager.LoadScene(_scene);
     }
 
-    public void InvokeLoadScene(){
-        // The call is string-based, and RequestLoadScene takes a parameter, so Invoke looks up the
-        // method by name.
-        Invoke("RequestLoadScene", 1.0f);
+    public void InvokeLoadScene(string _scene){
+        // Invoke calls only a method without parameters, so the scene is kept until then.
+        invoke_scene = _scene;
+        Invoke("InvokeRequestLoadScene", 1.0f);
+    }
+
+    void InvokeRequestLoadScene(){
+        RequestLoadScene(invoke_scene);
     }
 
     public void RequestQuit(){

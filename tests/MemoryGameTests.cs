@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -175,6 +176,17 @@ public class MemoryGameTests : GameTest
         Assert.Null(Shown(screen, "cd_" + pair.Value[1]));
         Assert.Null(Shown(screen, photo));
         Assert.Equal(cards_left - 2, screen.Count(item => item.name.StartsWith("cd_")));
+
+        // A find whose id no saved entry holds marks no other photo as found.
+        WriteData("ObtainData.json", Regex.Replace(Data("ObtainData.json").ToJsonString(), @"""id"":""0_\d""", "\"id\":\"\"").Replace("\"flg\":true", "\"flg\":false"));
+        Go("CmdBackButton");
+        Go("lv_0");
+        Type("wait 2.5");
+        pair = TurnAll().First(cards => cards.Value.Count == 2);
+        found = Type("tap cd_" + pair.Value[0], "tap cd_" + pair.Value[1]);
+        Assert.Contains("sound: photo_success", found);
+        Assert.DoesNotContain("photo_get", found);
+        Assert.DoesNotContain(Data("ObtainData.json")["obtain_data"].AsArray(), entry => (bool)entry["flg"]);
     }
 
     [Fact]

@@ -88,6 +88,22 @@ public class TitleTests : GameTest
         Assert.NotNull(Shown("SoundHit"));
         Go("GotoTitleButton");
         Assert.NotNull(Shown("StageButton"));
+
+        // A flash fade-out, whose steps leap past 1, still ends and loads its scene.
+        PrmObject prm_object = Find<PrmObject>("PrmObject");
+        prm_object.FadeFlashFlg = true;
+        prm_object.RequestLoadScene("StageScene");
+        Type("wait 0.5");
+        Assert.NotNull(Shown("lv_0"));
+        // A fade-out chained to a fade-in of another colour fades in with that colour.
+        Type("wait 0.5");
+        prm_object = Find<PrmObject>("PrmObject");
+        prm_object.FadeOutInFlg = true;
+        prm_object.FadeOutInColor = "red";
+        prm_object.FadeOutFlg = true;
+        Type("wait 1.6");
+        Assert.Matches(@"alpha 0\.\d+", Shown("RedImage(Clone)"));
+        Assert.Null(Shown("BlackImage(Clone)"));
     }
 
     [Fact]
