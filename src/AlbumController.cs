@@ -232,7 +232,7 @@ public class AlbumController : MonoBehaviour
 			}
 
 			/*** スロットの生成 ***/
-			GameObject _photo = (GameObject)Instantiate((GameObject)list_photo [key], Vector3.zero, Quaternion.identity);
+			GameObject _photo = Instantiate((GameObject)list_photo [key], Vector3.zero, Quaternion.identity);
 			_photo.name = key;
 			_photo.transform.SetParent(this.transform, false);
 			Vector3 _scale = _photo.transform.localScale;
@@ -297,7 +297,7 @@ public class AlbumController : MonoBehaviour
 				});
 				_et.triggers.Add (_entry);
 			} else {
-				GameObject _lock = (GameObject)Instantiate(LockIcon, Vector3.zero, Quaternion.identity);
+				GameObject _lock = Instantiate(LockIcon, Vector3.zero, Quaternion.identity);
 				_lock.transform.SetParent(this.transform, false);
 				_lock.transform.localPosition = _photo.transform.localPosition;
 				list_lock_icon.Add (_lock);
@@ -305,7 +305,7 @@ public class AlbumController : MonoBehaviour
 			hash_arr_photo [key] = _photo;
 			if (!prm_object.VisibleFavoriteFlg) {
 				if (prm_object.HasListFavoriteData(key)) {
-					GameObject _badge = (GameObject)Instantiate(FavoriteBadge, Vector3.zero, Quaternion.identity);
+					GameObject _badge = Instantiate(FavoriteBadge, Vector3.zero, Quaternion.identity);
 					_badge.transform.SetParent(this.transform, false);
 					_badge.transform.localPosition = _photo.transform.localPosition;
 					// The badge sits 40 left and 40 up from the photo's centre.
@@ -320,7 +320,7 @@ public class AlbumController : MonoBehaviour
 				float _exchange_x = 0;
 				float _exchange_y = pos_y;
 				if (prm_object.VisibleFavoriteFlg) {
-					_exchange = (GameObject)Instantiate(FavoriteExchangeButton, Vector3.zero, Quaternion.identity);
+					_exchange = Instantiate(FavoriteExchangeButton, Vector3.zero, Quaternion.identity);
 					_exchange.transform.SetParent(this.transform, false);
 					_exchange.name = "ex_" + i.ToString();
 					// Places the button halfway into the gap on the left of the photo, between it
@@ -413,9 +413,9 @@ public class AlbumController : MonoBehaviour
 		}
 		// Uncollected photos open as the PhotoNotFound image instead of the photo itself.
 		if (!now_obtain_photo_flg) {
-			obtain_photo = (GameObject)Instantiate (PhotoNotFound, Vector3.zero, Quaternion.identity);
+			obtain_photo = Instantiate (PhotoNotFound, Vector3.zero, Quaternion.identity);
 		} else {
-			obtain_photo = (GameObject)Instantiate ((GameObject)list_photo [photo_zoom_id], Vector3.zero, Quaternion.identity);
+			obtain_photo = Instantiate ((GameObject)list_photo [photo_zoom_id], Vector3.zero, Quaternion.identity);
 		}
 		obtain_photo.transform.SetParent (this.transform, false);
 		// These defaults are captured before the 0.8 shrink below. Update then eases the scale

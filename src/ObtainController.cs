@@ -212,7 +212,7 @@ public class ObtainController : MonoBehaviour
     // The key joins the current level with the photo number, e.g. level 2 and "x_7" give "2_7";
     // keys only go from "0_0" to "9_9".
     string _key=prm_object.LevelCnt+"_"+obtain_num;
-    obtain_photo = Instantiate((GameObject)list_photo[_key],Vector3.zero,Quaternion.identity) as GameObject;
+    obtain_photo = Instantiate((GameObject)list_photo[_key],Vector3.zero,Quaternion.identity);
     obtain_photo.transform.SetParent(this.transform,false);
     default_pos=obtain_photo.transform.localPosition;
     default_scale=obtain_photo.transform.localScale;

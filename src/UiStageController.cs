@@ -52,7 +52,7 @@ public class UiStageController : MonoBehaviour
                 // This compares against the alpha of the previous locked level, not the current
                 // one. The 1.0 start therefore skips the lock only for the first locked entry.
                 if (invisible_level < 0.9f) {
-                    GameObject lock_icon = Instantiate(LockIcon, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject lock_icon = Instantiate(LockIcon, Vector3.zero, Quaternion.identity);
                     lock_icon.transform.SetParent(gameObject.transform, false);
                     lock_icon.transform.localPosition = img_level.transform.localPosition;
                     list_lock_icon.Add(lock_icon);
@@ -66,7 +66,7 @@ public class UiStageController : MonoBehaviour
             Image img_level = GameObject.Find("LevelButton" + (i + (prm_object.LevelLmt + 1)).ToString()).GetComponent<Image>();
             Color col = img_level.color;
             img_level.color = new Color(col.r, col.g, col.b, 0.5f);
-            GameObject lock_icon = Instantiate(LockIcon, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject lock_icon = Instantiate(LockIcon, Vector3.zero, Quaternion.identity);
             lock_icon.transform.SetParent(gameObject.transform, false);
             lock_icon.transform.localPosition = img_level.transform.localPosition;
         }
