@@ -453,7 +453,6 @@ public class AlbumController : MonoBehaviour
 
 	void DragObtainPhoto() {
 		Vector3 _pos = Input.mousePosition;
-		var _graphic = album_canvas.GetComponent<Graphic> ();
 		var _camera = Camera.main;
 		var _localPos = Vector2.zero;
 		// Converts the screen pointer to canvas-local space, so the offset matches localPosition
@@ -499,15 +498,10 @@ public class AlbumController : MonoBehaviour
 			return;
 		}
 		Vector3 _s = obtain_photo.transform.localScale;
-		Vector3 _p = obtain_photo.transform.localPosition;
 		float _x_s = _s.x;
 		float _y_s = _s.y;
 		float _p_x_s = obtain_photo_default_scale.x;
 		float _p_y_s = obtain_photo_default_scale.y;
-		float _x_p = _p.x;
-		float _y_p = _p.y;
-		float _p_x_p = obtain_photo_default_position.x;
-		float _p_y_p = obtain_photo_default_position.y;
 		float _offset = 0.3f;
 		float _magnification = 1;
 		// Count 0 targets the default scale, 1 targets 1.3 times it, and 2 targets 2 times it.
@@ -527,9 +521,6 @@ public class AlbumController : MonoBehaviour
 		// 0.902, then 0.931, so the rate depends on frame rate.
 		_x_s += (_p_x_s - _x_s) * _offset;
 		_y_s += (_p_y_s - _y_s) * _offset;
-
-		_x_p += (_p_x_p - _x_p) * _offset;
-		_y_p += (_p_y_p - _y_p) * _offset;
 		// Only the scale is written back here. Position changes come from dragging and from the
 		// reset in DownObtainPhotoZoom.
 		obtain_photo.transform.localScale = new Vector3 (_x_s, _y_s, _s.z);
